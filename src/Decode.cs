@@ -100,6 +100,18 @@ namespace DecoderTest
             _thread.IsBackground = true;
             return _thread;
         }
+
+        private void DecryptThread(object obj)
+        {
+            FieldStationCrypt crypt = new FieldStationCrypt();
+            crypt.CrcCheck += crypt_CrcCheck;
+            crypt.Decrypt += crypt_Decrypt;
+
+            _tmpZipFilePath = _tmpFilePath + ".zip";
+            // The CRC check only reports a mismatch; decryption goes on either way.
+            crypt.CheckCrc(_tmpFilePath, crc);
+            crypt.DecryptFile(_tmpFilePath, _tmpZipFilePath, data);
+        }
         #endregion
     
     }
