@@ -38,20 +38,15 @@ namespace DecoderTest
         /// </summary>
         private void crypt_Decrypt(ref int msg, ref int data)
         {
-            // Copies the by-ref arguments so the values handled below don't depend on later writes
-            // through the references.
-            int _msg=msg;
-            int _data=data;
-
-             Console.WriteLine (String.Format ("Decrypt--- {0} : {1}\r\n",_msg,_data));
-            switch (_msg)
+             Console.WriteLine (String.Format ("Decrypt--- {0} : {1}\r\n",msg,data));
+            switch (msg)
             {
                 case (int)fscrypt.MSG.START:
                 break;
 
                 case (int)fscrypt.MSG.PROGRESS:
                 // ziplib 복호화(TAR 압축 해제) PROGRESS: 70 ~ 90%
-                double per = ((double)_data / 100d) * ((double)20d);
+                double per = ((double)data / 100d) * ((double)20d);
                 Console.WriteLine (String.Format ("Progress --{0} %",((double)70+per)));
                 break;
 
@@ -68,9 +63,6 @@ namespace DecoderTest
 
         private void crypt_CrcCheck(ref int msg, ref int data)
         {
-            int _msg=msg;
-            int _data=data;
-            
             // Only a CRC error is reported; every other message from this callback is ignored.
             if (msg == (int)fscrypt.MSG.CRCERROR)
             {
