@@ -46,8 +46,8 @@ namespace DecoderTest
 
                 case (int)fscrypt.MSG.PROGRESS:
                 // ziplib 복호화(TAR 압축 해제) PROGRESS: 70 ~ 90%
-                double per = ((double)data / 100d) * ((double)20d);
-                Console.WriteLine (String.Format ("Progress --{0} %",((double)70+per)));
+                double per = (data / 100d) * 20d;
+                Console.WriteLine (String.Format ("Progress --{0} %",70+per));
                 break;
 
                 case (int)fscrypt.MSG.END:
